@@ -52,6 +52,11 @@ public class HexGridGenerator : GLMonoBehaviour
         // The grid is built before seeding Random, so any random choices inside BuildGrid do not
         // use this seed.
         BuildGrid();
+        foreach (var behaviour in GetComponents<GridBehaviour<FlatHexPoint>>())
+        {
+            behaviour.Grid = grid;
+            behaviour.InitGrid();
+        }
         Random.InitState((int)System.DateTime.Now.Ticks);
         // Death events arrive only after the grid exists, so removeHex always has a grid to remove
         // from.

@@ -112,3 +112,9 @@ public class SkillLevelsList {
         this.skillLevels = skillLevels;
     }
 }
+
+[Serializable]
+public class SkillLevel {
+    public int ID;
+    public int level;
+}

@@ -13,7 +13,7 @@ public class TutorialInstructions : MonoBehaviour {
 		// The hints stay only on these levels and are hidden everywhere else.
 		if (levelName == "Moon Training 1" || levelName == "Moon Training 2" || levelName == "Coran Moon 4")
 		{
-
+			Messenger.AddListener(GameEvents.TutorialCursorMove, moveHand);
 		}
 		else
 		{

@@ -1,0 +1,4 @@
+public static class VolumeController
+{
+    public static float volume = 1f;
+}
