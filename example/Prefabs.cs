@@ -57,8 +57,10 @@ public class Prefabs
 
         // One template per skill class; the ID is the index, as Skill's level formulas expect.
         var barrier = Effect("StarBarrier");
-        barrier.AddComponent<CircleCollider2D>().radius = 3;
+        barrier.AddComponent<CircleCollider2D>().radius = 12; // reaches stars before they reach the board
         barrier.AddComponent<StarBarrierSkill>();
+        var splash = Effect("HexSplash").AddComponent<HexSplashPassiveSkill>();
+        splash.splashRadius = 2; // reaches the neighbours' colliders, 2.18 units away
         var hugo = Effect("Hugo");
         hugo.tag = "Hugo";
         hugo.AddComponent<CircleCollider2D>().radius = 1;
@@ -68,7 +70,7 @@ public class Prefabs
             MakeSkill(0, "Star Sweeper", 4, 1, false, Effect("StarSweeper").AddComponent<StarSweeperSkill>()),
             MakeSkill(1, "Star Barrier", 6, 3, false, barrier.GetComponent<StarBarrierSkill>()),
             MakeSkill(2, "Time Stop", 5, 3, false, Effect("TimeStop").AddComponent<TimeStopSkill>()),
-            MakeSkill(3, "Hex Splash", 0, 0, true, Effect("HexSplash").AddComponent<HexSplashPassiveSkill>()),
+            MakeSkill(3, "Hex Splash", 0, 0, true, splash),
             MakeSkill(4, "Shield Swap", 0, 0, true, Effect("ShieldSwap").AddComponent<ShieldSwapPassiveSkill>()),
             MakeSkill(5, "Hugo", 0, 0, true, hugo.GetComponent<HugoPassiveSkill>()),
             MakeSkill(6, "Star Eater", 3, 1, false, Effect("StarEater").AddComponent<StarEaterSkill>())

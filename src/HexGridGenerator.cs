@@ -363,6 +363,7 @@ public class HexGridGenerator : GLMonoBehaviour
         newHex.name = gameCell.name;
 
         newHex.Health = gameCell.Health;
+        newHex.initialHealth = gameCell.Health;
         Destroy(gameCell.gameObject);
         return newHex;
     }
