@@ -9,9 +9,6 @@ namespace Gamelogic.Grids
     public interface IGrid<TCell, TPoint> : IEnumerable<TPoint>
     {
         TCell this[TPoint point] { get; set; }
-        bool Contains(TPoint point);
-        /// <summary>The neighbour points, whether or not they lie in the grid.</summary>
-        IEnumerable<TPoint> GetAllNeighbors(TPoint point);
     }
 
     /// <summary>A grid over a fixed set of points. Enumeration runs over the point list, so cells
@@ -52,6 +49,7 @@ namespace Gamelogic.Grids
             return cells.ContainsKey(point);
         }
 
+        /// <summary>The neighbour points, whether or not they lie in the grid.</summary>
         public IEnumerable<FlatHexPoint> GetAllNeighbors(FlatHexPoint point)
         {
             return FlatHexPoint.NeighborDirections.Select(d => point + d);

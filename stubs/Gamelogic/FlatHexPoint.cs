@@ -62,10 +62,7 @@ namespace Gamelogic.Grids
         }
 
         public bool Equals(FlatHexPoint other) { return x == other.x && y == other.y; }
-        public override bool Equals(object obj) { return obj is FlatHexPoint && Equals((FlatHexPoint)obj); }
         public override int GetHashCode() { return x * 7919 + y; }
-        public static bool operator ==(FlatHexPoint a, FlatHexPoint b) { return a.Equals(b); }
-        public static bool operator !=(FlatHexPoint a, FlatHexPoint b) { return !a.Equals(b); }
         public override string ToString() { return "(" + x + ", " + y + ")"; }
     }
 }

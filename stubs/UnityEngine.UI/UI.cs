@@ -20,7 +20,7 @@ namespace UnityEngine.UI
     public class Button : MonoBehaviour
     {
         /// <summary>A copy made by Instantiate starts with no listeners.</summary>
-        public UnityEvent onClick { get; set; } = new UnityEvent();
+        public UnityEvent onClick { get; } = new UnityEvent();
     }
 
     public class Text : MonoBehaviour

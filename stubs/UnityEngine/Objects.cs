@@ -17,15 +17,12 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
         public int GetInstanceID() => id;
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static implicit operator bool(Object o) => !IsNull(o);
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static Object Instantiate(Object original) => Copy(original, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Copy(original, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Copy(original, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Copy(original, true, position, rotation);
 
@@ -129,7 +126,6 @@ namespace UnityEngine
         /// <summary>Part of the running scene: not destroyed and not under a prefab root.</summary>
         internal bool InScene => !destroyed && !transform.root.gameObject.prefab;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -218,12 +214,11 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
+        public string tag { get => go.tag; }
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
     }
 
@@ -262,7 +257,7 @@ namespace UnityEngine
             get => parentT == null ? lp : parentT.ToWorld(lp);
             set => lp = parentT == null ? value : parentT.ToLocal(value);
         }
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent { get => parentT; }
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -24,9 +24,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        /// <summary>The last trigger set (a hash from StringToHash).</summary>
-        public int lastTrigger { get; private set; }
-
         public static int StringToHash(string name)
         {
             uint h = 2166136261;
@@ -34,7 +31,7 @@ namespace UnityEngine
             return (int)h;
         }
 
-        public void SetTrigger(int id) => lastTrigger = id;
+        public void SetTrigger(int id) { }
     }
 
     public class AudioSource : Behaviour

@@ -4,9 +4,9 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-    public enum LineType { Continuous, Discrete }
+    public enum LineType { Continuous }
 
-    public enum Joins { Weld, Fill, None }
+    public enum Joins { Weld }
 
     public class VectorLine
     {
@@ -15,10 +15,6 @@ namespace Vectrosity
 
         public string name;
         public List<Vector3> points3;
-        public Texture2D texture;
-        public float lineWidth;
-        public LineType lineType;
-        public Joins joins;
         public bool active = true;
         public float textureScale = 1;
         public float textureOffset;
@@ -32,10 +28,6 @@ namespace Vectrosity
         {
             this.name = name;
             points3 = points;
-            this.texture = texture;
-            lineWidth = width;
-            this.lineType = lineType;
-            this.joins = joins;
             lines.Add(this);
         }
 
