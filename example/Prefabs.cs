@@ -100,7 +100,7 @@ public class Prefabs
         var turret = (TurretCell)cells.turret;
         turret.range = 10;
         turret.turretProjectile = Effect("TurretShot");
-        turret.turretProjectile.AddComponent<EnemyMovement>().speed = 0.3f;
+        turret.turretProjectile.AddComponent<EnemyMovement>().speed = 0.1f;
         turret.turretProjectile.AddComponent<EnemyBehaviour>(); // no collider: removed at its target
         cells.shield = MakeCell<ShieldCell>("ShieldHex", "Hex", minHealth, initialHealth);
         cells.bomb = MakeCell<BombCell>("BombHex", "Hex", minHealth, initialHealth);

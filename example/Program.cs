@@ -76,22 +76,14 @@ public static class Program
     /// </summary>
     public static void Press(string name, int k)
     {
-        Button button = Engine.SceneObjects.Where(o => o.name == name && Active(o))
+        Button button = Engine.SceneObjects.Where(o => o.name == name && o.activeInHierarchy)
             .Select(o => o.GetComponent<Button>()).Where(b => b != null && b.enabled).ElementAt(k - 1);
         button.onClick.Invoke();
     }
 
-    private static bool Active(GameObject go)
-    {
-        for (Transform t = go.transform; t != null; t = t.parent)
-            if (!t.gameObject.activeSelf)
-                return false;
-        return true;
-    }
-
     private static void Show()
     {
-        foreach (GameObject go in Engine.SceneObjects.Where(Active).ToList())
+        foreach (GameObject go in Engine.SceneObjects.Where(o => o.activeInHierarchy).ToList())
         {
             string text = go.name + " " + Format(go.transform.position);
             GameCell cell = go.GetComponent<GameCell>();

@@ -24,7 +24,7 @@ public class EnemyGravityBehaviour : MonoBehaviour
     {
         transform.Rotate(0, 0, _rotationAmount*Time.deltaTime);
 
-        if (Vector3.Distance(transform.localPosition, movement.TargetPosition) <= 0.1f)
+        if (movement.Speed > 0 && Vector3.Distance(transform.localPosition, movement.TargetPosition) <= 0.1f)
             createGravityWell();
     }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class GameController : MonoBehaviour
 {
     /// <summary>
-    /// A level ends once, so the grid's repeated HexGridFull gives a single Victory.
+    /// A level ends once, lost or won, so the grid's repeated HexGridFull gives a single Victory.
     /// </summary>
     private bool _levelEnded;
 
@@ -30,6 +30,7 @@ public class GameController : MonoBehaviour
                 Messenger.Broadcast(GameEvents.Defeat);
             }
         });
+        Messenger.AddListener(GameEvents.Defeat, () => { _levelEnded = true; });
         Messenger.AddListener(GameEvents.Pause, () => { Time.timeScale = 0; });
         Messenger.AddListener(GameEvents.Unpause, () => { Time.timeScale = 1; });
     }

@@ -8,9 +8,9 @@ public static class GameUtils
     public static Color[] Colors = { Color.red, Color.green, Color.blue, Color.yellow, Color.magenta };
 
     /// <summary>
-    /// The heart's colour, none of Colors, so every star damages it.
+    /// The heart's colour, none of Colors nor the white a star starts with, so every star damages it.
     /// </summary>
-    public static Color CoreColor = Color.white;
+    public static Color CoreColor = new Color(1f, 0.5f, 0f);
 
     /// <summary>
     /// The screen as a rectangle centred on the origin.

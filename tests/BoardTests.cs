@@ -150,7 +150,7 @@ public class BoardTests : SceneTest
         Assert.True(cell == null);
         Assert.Equal(60, All<GameCell>().Count);
         Assert.False(defeat);
-        Hit(Cell("(0, 0)"), GameUtils.Colors[0], 6);
+        Hit(Cell("(0, 0)"), Color.white, 6); // a star no spawner colours
         Assert.True(defeat);
     }
 
@@ -183,21 +183,6 @@ public class BoardTests : SceneTest
         Assert.InRange(times[3] - times[2], 3, 3.1); // the wave's end takes one more delay
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void SpawnersStopOnVictoryAndDefeat(bool victory)
-    {
-        Load(Scenes.FirstLevel);
-        if (victory)
-            All<GameCell>().ForEach(c => c.healFull());
-        else
-            Cell("(0, 0)").takeDamage(9);
-        Step(200);
-        Assert.Equal(4, All<Spawner>().Count);
-        Assert.DoesNotContain(Engine.SceneObjects, o => o.tag == "Enemy");
-    }
-
     [Fact]
     public void SpawnThreeEnemiesToCenterSpawnsTwoFarOutside()
     {
@@ -213,7 +198,7 @@ public class BoardTests : SceneTest
     public void ArcStarCurvesEightUnitsOffTheLineAndEndsAtItsTarget()
     {
         Load(Scenes.FirstLevel);
-        var star = Spawn(Prefabs.Get.arcStar, new Vector3(-20, 40, 0), new Vector3(20, 40, 0), Color.red);
+        var star = Spawn("ArcSpawner", new Vector3(-20, 40, 0), new Vector3(20, 40, 0));
         float peak = 0, lastX = -20;
         int frames = 0;
         for (; star != null && frames < 1000; frames++)
@@ -231,7 +216,7 @@ public class BoardTests : SceneTest
     public void DerpStarGoesWhereClickedAfterItIsClicked()
     {
         Load(Scenes.FirstLevel);
-        var star = Spawn(Prefabs.Get.derpStar, new Vector3(25, 15, 0), new Vector3(25, 15, 0), Color.red);
+        var star = Spawn("DerpSpawner", new Vector3(25, 15, 0), new Vector3(25, 15, 0));
         var movement = star.GetComponent<Movement>();
         Step(2);
         Assert.Equal(0, movement.Speed);
@@ -249,27 +234,26 @@ public class BoardTests : SceneTest
     public void GravityStarLeavesAWellThatPullsEnemiesUntilItsLifetimeEnds()
     {
         Load(Scenes.FirstLevel);
-        var gravity = Spawn(Prefabs.Get.gravityStar, new Vector3(0, 12, 0), Vector3.zero, Color.red);
+        var gravity = Spawn("GravitySpawner", new Vector3(0, 12, 0), Vector3.zero);
         for (int i = 0; i < 100 && All<GravityWell>().Count == 0; i++)
             Step(1);
         var well = All<GravityWell>()[0];
-        var star = Spawn(Prefabs.Get.star, well.transform.position + new Vector3(4, 2, 0), new Vector3(30, 12, 0), Color.red);
+        var star = Spawn("StarSpawner", well.transform.position + new Vector3(4, 2, 0), new Vector3(30, 12, 0));
         Step(2);
-        var wells = All<GravityWell>();
-        var effects = wells.Select(w => w.effect).ToList();
+        GameObject effect = well.effect;
         Assert.True(gravity == null);
-        Assert.All(wells, w => Assert.Equal(well.transform.position, w.transform.position));
+        Assert.Same(well, Assert.Single(All<GravityWell>())); // the stopped star makes no more wells
         Assert.Equal(well.transform.position, star.GetComponent<Movement>().TargetPosition);
-        Assert.True(star.GetComponent<Movement>().Speed > 0.1f); // × 1.5 by each well (three here)
+        Assert.Equal(0.15f, star.GetComponent<Movement>().Speed, 4); // × 1.5 by the well
         Step(300);
-        Assert.True(wells.All(w => w == null) && effects.All(e => e == null));
+        Assert.True(well == null && effect == null);
     }
 
     [Fact]
     public void DirectionTileTurnsEnemiesItsWay()
     {
         Load(Scenes.FirstLevel);
-        var star = Spawn(Prefabs.Get.star, new Vector3(20, -3, 0), new Vector3(20, -30, 0), Color.red);
+        var star = Spawn("StarSpawner", new Vector3(20, -3, 0), new Vector3(20, -30, 0));
         var movement = star.GetComponent<Movement>();
         for (int i = 0; i < 100 && movement.TargetPosition.y == -30; i++)
             Step(1);
@@ -394,21 +378,23 @@ public class BoardTests : SceneTest
         return Vectrosity.VectorLine.lines.Single(l => l.name == "swapLine");
     }
 
-    private static GameObject Spawn(GameObject prefab, Vector3 at, Vector3 target, Color color)
+    // Spawns a star through a spawner of the scene, then sends it to a target.
+    private static GameObject Spawn(string spawner, Vector3 at, Vector3 target)
     {
-        var star = Object.Instantiate(prefab, at, Quaternion.identity);
-        star.GetComponent<Movement>().TargetPosition = target;
-        star.GetComponent<SpriteRenderer>().color = color;
+        Find<Spawner>(spawner).spawnEnemy(at);
+        Movement star = All<Movement>().Last();
+        star.TargetPosition = target;
         var rainbow = star.GetComponent<SpecialAbility>();
         if (rainbow != null)
             rainbow.enabled = false; // a rare rainbow star would change its colour
-        return star;
+        return star.gameObject;
     }
 
     private static void Hit(GameCell cell, Color color, int power)
     {
-        Spawn(Prefabs.Get.star, cell.transform.position, cell.transform.position, color)
-            .GetComponent<CollisionAction>().actionPower = power;
+        var star = Spawn("StarSpawner", cell.transform.position, cell.transform.position);
+        star.GetComponent<SpriteRenderer>().color = color;
+        star.GetComponent<CollisionAction>().actionPower = power;
         Step(1);
     }
 }

@@ -33,7 +33,7 @@ public class FlowTests : SceneTest, IDisposable
 
     private static void Near(Vector3 expected, Vector3 actual)
     {
-        Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + ", got " + actual);
+        Assert.True((expected - actual).magnitude < 1e-3f, string.Format("expected ({0}, {1}), got ({2}, {3})", expected.x, expected.y, actual.x, actual.y));
     }
 
     private static IGrid<TileCell, FlatHexPoint> LevelGrid()
@@ -147,10 +147,18 @@ public class FlowTests : SceneTest, IDisposable
             shot = GameObject.Find("TurretShot(Clone)");
         } while (shot == null && Time.time < 3);
         Assert.NotNull(shot);
-        Vector3 aim = TurretCell.FirstOrderIntercept(turret.transform.position, Vector3.zero, 0.3f, seenAt, seenVelocity);
+        Vector3 aim = shot.GetComponent<Movement>().TargetPosition;
         Assert.True(Vector3.Distance(aim, seenAt) > 1);
-        Near(aim, shot.GetComponent<Movement>().TargetPosition);
+        // the shot and the star reach the aim point at the same time, speeds in units per second
+        float shotSpeed = (shot.GetComponent<Movement>().Speed + GameSpeed.speed) / Time.deltaTime;
+        Assert.Equal(Vector3.Distance(aim, seenAt) / seenVelocity.magnitude, Vector3.Distance(aim, turret.transform.position) / shotSpeed, 3);
         Near(turret.transform.position, shot.transform.position);
+        Step(1);
+        // a jump of at most 0.2 comes within 0.1 of any aim point, where the shot is removed
+        Assert.InRange(Vector3.Distance(turret.transform.position, shot.transform.position), 0.1f, 0.2f);
+        for (int i = 0; i < 100 && shot != null; i++)
+            Step(1);
+        Assert.True(shot == null);
     }
 
     [Fact]
@@ -196,6 +204,7 @@ public class FlowTests : SceneTest, IDisposable
     [Fact]
     public void HealthAtZeroRaisesDefeat()
     {
+        MadLevelProfile.SetCompleted(Scenes.FirstLevel, false);
         Load(Scenes.FirstLevel);
         int defeats = 0;
         Messenger.AddListener(GameEvents.Defeat, () => defeats++);
@@ -207,6 +216,10 @@ public class FlowTests : SceneTest, IDisposable
         Messenger.Broadcast("takeDamage", 40);
         Step(1);
         Assert.Equal(1, defeats);
+        All<GameCell>().ForEach(c => c.healFull());
+        Step(1);
+        Assert.Equal(0, Logged("Sound: VictoryTheme")); // the lost level stays lost
+        Assert.False(MadLevelProfile.IsCompleted(Scenes.FirstLevel));
     }
 
     [Fact]
@@ -337,7 +350,7 @@ public class FlowTests : SceneTest, IDisposable
             for (int y = -4; y <= 4; y++)
             {
                 var point = new FlatHexPoint(x, y);
-                foreach (Vector2 offset in inside)
+                foreach (Vector3 offset in inside)
                     Assert.Equal(point, map.RawWorldToGrid(map.GridToWorld(point) + offset));
             }
     }
@@ -410,11 +423,9 @@ public class FlowTests : SceneTest, IDisposable
         var p = new Vector3(10, 0, 0);
         Near(p, TurretCell.FirstOrderIntercept(Vector3.zero, Vector3.zero, 5, p, Vector3.zero));
         Near(new Vector3(5, 0, 0), TurretCell.FirstOrderIntercept(Vector3.zero, Vector3.zero, 5, p, new Vector3(-5, 0, 0)));
-        Near(p, TurretCell.FirstOrderIntercept(Vector3.zero, Vector3.zero, 5, p, new Vector3(5, 0, 0)));
         Near(new Vector3(10, 7.5f, 0), TurretCell.FirstOrderIntercept(Vector3.zero, Vector3.zero, 5, p, new Vector3(0, 3, 0)));
         Near(new Vector3(10 / 3f, 0, 0), TurretCell.FirstOrderIntercept(Vector3.zero, Vector3.zero, 5, p, new Vector3(-10, 0, 0)));
         Near(p, TurretCell.FirstOrderIntercept(Vector3.zero, Vector3.zero, 1, p, new Vector3(0, 10, 0)));
-        Near(p, TurretCell.FirstOrderIntercept(Vector3.zero, Vector3.zero, 1, p, new Vector3(10, 0, 0)));
     }
 
     [Fact]

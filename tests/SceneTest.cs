@@ -16,7 +16,6 @@ public abstract class SceneTest
     protected SceneTest()
     {
         Engine.Reset();
-        Time.timeScale = 1;
     }
 
     protected static void Load(string level)

@@ -79,7 +79,7 @@ namespace UnityEngine
             {
                 if (co.done || co.frame >= frame) continue;
                 if (!ReferenceEquals(co.owner, null) && (co.owner.destroyed || !co.owner.go.activeInHierarchy)) { co.done = true; continue; }
-                if (co.until >= 0 && now + 1e-5 < co.until || co.waitFor != null && !co.waitFor.done) continue;
+                if (co.until >= 0 && now + 1e-5 < co.until) continue;
                 Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
@@ -231,7 +231,6 @@ namespace UnityEngine
                     }
                     if (top.Current is IEnumerator nested) { co.stack.Push(nested); continue; }
                     co.until = top.Current is WaitForSeconds w ? now + w.seconds : -1;
-                    co.waitFor = top.Current as Coroutine;
                     return;
                 }
             }
@@ -310,7 +309,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal double until = -1;
-        internal Coroutine waitFor;
         internal int frame;
         internal bool done;
     }

@@ -34,10 +34,10 @@ namespace UnityEngine
         }
 
         static Type ListItem(Type t) =>
-            t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+            t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
         static bool Supported(Type t) =>
-            t == typeof(string) || t.IsPrimitive || t.IsEnum || ListItem(t) != null && ListItem(ListItem(t)) == null && Supported(ListItem(t))
+            t.IsPrimitive || ListItem(t) != null && ListItem(ListItem(t)) == null && Supported(ListItem(t))
             || t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && ListItem(t) == null;
 
         static IEnumerable<FieldInfo> Fields(Type t)
@@ -48,11 +48,7 @@ namespace UnityEngine
 
         static void Write(Utf8JsonWriter w, object v, Type t)
         {
-            if (t == typeof(string)) w.WriteStringValue((string)v ?? "");
-            else if (t == typeof(bool)) w.WriteBooleanValue((bool)v);
-            else if (t == typeof(float)) w.WriteNumberValue((float)v);
-            else if (t == typeof(double)) w.WriteNumberValue((double)v);
-            else if (t.IsPrimitive || t.IsEnum) w.WriteNumberValue(Convert.ToInt64(v));
+            if (t.IsPrimitive) w.WriteNumberValue(Convert.ToInt64(v));
             else if (ListItem(t) != null)
             {
                 w.WriteStartArray();
@@ -70,19 +66,13 @@ namespace UnityEngine
 
         static object Read(JsonElement e, Type t)
         {
-            if (t == typeof(string)) return e.GetString();
-            if (t == typeof(bool)) return e.GetBoolean();
-            if (t.IsEnum) return Enum.ToObject(t, e.GetInt64());
             if (t.IsPrimitive) return Convert.ChangeType(e.GetDouble(), t);
             var item = ListItem(t);
             if (item != null)
             {
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
                 foreach (var x in e.EnumerateArray()) list.Add(Read(x, item));
-                if (!t.IsArray) return list;
-                var array = Array.CreateInstance(item, list.Count);
-                list.CopyTo(array, 0);
-                return array;
+                return list;
             }
             var obj = RuntimeHelpers.GetUninitializedObject(t);
             foreach (var f in Fields(t))

@@ -35,12 +35,6 @@ namespace UnityEngine
         static Object Copy(Object original, bool placed, Vector3 position, Quaternion rotation)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (!(original is GameObject) && !(original is Component))
-            {
-                var clone = (Object)original.MemberwiseClone();
-                clone.id = ++nextId;
-                return clone;
-            }
             var src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var pairs = new List<(Component, Component)>();

@@ -145,7 +145,7 @@ namespace Tordara.Grids
 				IEnemyMovable targetMovement = (IEnemyMovable)nearestTarget.GetComponent(typeof(IEnemyMovable));
 
 				// The turret is treated as stationary, so its velocity is zero.
-				Vector3 interceptionPoint = FirstOrderIntercept (position, Vector3.zero, projectileMovement.Speed, nearestTarget.transform.position, targetMovement.Velocity);
+				Vector3 interceptionPoint = FirstOrderIntercept (position, Vector3.zero, (projectileMovement.Speed + GameSpeed.speed) / Time.deltaTime, nearestTarget.transform.position, targetMovement.Velocity);
 				projectileMovement.TargetPosition = interceptionPoint;
 			}
         }
