@@ -136,7 +136,7 @@ public class Prefabs
         go.layer = LayerMask.NameToLayer("SpawnerEnemy");
         go.AddComponent<CircleCollider2D>().radius = 0.5f;
         go.AddComponent<SphereCollider>().radius = 0.5f;
-        go.AddComponent<CollisionAction>().actionPower = 1;
+        go.AddComponent<CollisionAction>();
         return go;
     }
 

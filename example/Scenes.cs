@@ -48,7 +48,7 @@ public static class Scenes
     private static void BuildLevel()
     {
         MakeCamera();
-        var canvas = MakeUI("UICanvas", (Transform)null);
+        var canvas = MakeUI("UICanvas", null).transform;
         new GameObject("FrameLock").AddComponent<FrameLock>();
         new GameObject("Health").AddComponent<Health>();
         MakeSounds();
@@ -86,7 +86,7 @@ public static class Scenes
     private static void BuildBattle()
     {
         MakeCamera();
-        MakeUI("UICanvas", (Transform)null);
+        MakeUI("UICanvas", null);
         new GameObject("FrameLock").AddComponent<FrameLock>();
         MakeSounds();
         new GameObject("HexGrid").AddComponent<HexGrid>(); // the simpler click-to-swap controller
@@ -119,11 +119,6 @@ public static class Scenes
         if (parent != null)
             ui.transform.SetParent(parent);
         return ui;
-    }
-
-    private static GameObject MakeUI(string name, GameObject parent)
-    {
-        return MakeUI(name, parent == null ? null : parent.transform);
     }
 
     private static SoundEffectsController MakeSounds()

@@ -263,30 +263,6 @@ public class BoardTests : SceneTest
     }
 
     [Fact]
-    public void GridBehaviourReportsAFullBoardThenAnEmptyOneAndRewardsOnce()
-    {
-        Load(Scenes.FirstLevel);
-        int full = 0, empty = 0;
-        var rewards = new List<(int, int)>();
-        Messenger.AddListener(GameEvents.HexGridFull, () => full++);
-        Messenger.AddListener(GameEvents.HexGridEmpty, () => empty++);
-        Messenger.AddListener<int, int>(GameEvents.SetReward, (n, f) => rewards.Add((n, f)));
-        var cells = All<GameCell>().Where(c => c.tag == "Hex").ToList();
-        cells.Skip(1).ToList().ForEach(c => c.healFull());
-        Step(1);
-        Assert.Equal(0, full);
-        cells[0].healFull();
-        Step(1);
-        Assert.Equal(1, full);
-        Assert.Equal(new[] { (60, 60) }, rewards);
-        cells.ForEach(c => c.takeDamage(9));
-        Assert.Equal(1, empty);
-        Step(1);
-        Assert.Equal("HexHeart", Assert.Single(All<GameCell>()).tag);
-        Assert.Single(rewards);
-    }
-
-    [Fact]
     public void SpawnerCompletesItsWaveNumbersAndRejectsThreeThatDisagree()
     {
         // spawns, per wave, waves as set (-1 open), then after Start

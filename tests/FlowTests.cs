@@ -55,8 +55,11 @@ public class FlowTests : SceneTest, IDisposable
         var rewards = new List<int[]>();
         Messenger.AddListener<int, int>(GameEvents.SetReward, (total, full) => rewards.Add(new[] { total, full }));
         Transform star = GameObject.Find("Star(Clone)").transform;
-        foreach (GameCell cell in All<GameCell>().Where(c => c.tag == "Hex"))
-            cell.healFull();
+        var cells = All<GameCell>().Where(c => c.tag == "Hex").ToList();
+        cells.Skip(1).ToList().ForEach(c => c.healFull());
+        Step(1);
+        Assert.Empty(rewards); // one cell short of full
+        cells[0].healFull();
         Step(1);
         Vector3 stoppedAt = star.position;
         int enemies = Enemies();
