@@ -290,8 +290,8 @@ public class Spawner : MonoBehaviour
             new Vector3(1000, 500, 0), new Vector3(500, 1000, 0)
         };
 
-        // Despite the name, this loop spawns two enemies, and the same corner can be picked twice.
-        for (int i = 0; i < 2; i++)
+        // The same corner can be picked twice.
+        for (int i = 0; i < 3; i++)
         {
             spawnEnemy(position[Random.Range(0, position.Length)]);
         }

@@ -184,12 +184,12 @@ public class BoardTests : SceneTest
     }
 
     [Fact]
-    public void SpawnThreeEnemiesToCenterSpawnsTwoFarOutside()
+    public void SpawnThreeEnemiesToCenterSpawnsThreeFarOutside()
     {
         Load(Scenes.FirstLevel);
         Find<Spawner>("StarSpawner").spawnThreeEnemiesToCenter();
         var stars = Engine.SceneObjects.Where(o => o.name == "Star(Clone)").ToList();
-        Assert.Equal(2, stars.Count);
+        Assert.Equal(3, stars.Count);
         Assert.All(stars, s => Assert.Equal(1000, Mathf.Max(Mathf.Abs(s.transform.position.x), Mathf.Abs(s.transform.position.y))));
         Assert.All(stars, s => Assert.Equal(Vector3.zero, s.GetComponent<Movement>().TargetPosition));
     }
