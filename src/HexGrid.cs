@@ -99,12 +99,11 @@ public class HexGrid : GLMonoBehaviour {
                     // Clears a touch left over from the earlier button press on this same cell.
                     endClickedHex.Touched = !endClickedHex.Touched; //Touch is added in ButtonDown, so we just need the other end.
                 }
-                // A dead second cell cancels the swap, yet the first cell stays highlighted and
-                // touched while swapping still ends.
+                initialClickedHex.HighlightOn = false;
+                initialClickedHex.Touched = false;
+                removeLine();
+                // A dead second cell cancels the swap.
                 if (!endClickedHex.Dead) {
-                    initialClickedHex.HighlightOn = false;
-                    initialClickedHex.Touched = false;
-                    removeLine();
                     SwapHexPoints(initialClickedHex, endClickedHex);
                 }
                 _swap = false;
@@ -281,7 +280,7 @@ public class HexGrid : GLMonoBehaviour {
 
     private System.Collections.IEnumerator CheckGrid() {
         // check every cell in the grid for matches
-        CheckAllMatches();
+        StartCoroutine(CheckAllMatches());
 
         yield return null;
     }

@@ -82,15 +82,15 @@ public class Spawner : MonoBehaviour
         // [3]: Check if we only have the number of total enemySpawns and we wish to spawn then in separate waves
         else if (numberOfWaves != INFINITY && numberOfEnemySpawns != INFINITY)
         {
-            // Integer division drops the remainder, e.g. 10 spawns over 3 waves gives 3 per wave,
-            // and the total stays 10.
-            numberOfEnemiesInWave = numberOfEnemySpawns / numberOfWaves;
+            // Rounded up so every spawn fits in the waves, e.g. 10 spawns over 3 waves gives 4 per
+            // wave (4, 4, 2), and the total stays 10.
+            numberOfEnemiesInWave = (numberOfEnemySpawns + numberOfWaves - 1) / numberOfWaves;
         }
         // [4]: Check if we only have the number of enemiesInWave and numberOfSpawns for when we don't know how many waves 
         else if (numberOfEnemiesInWave != INFINITY && numberOfEnemySpawns != INFINITY)
         {
-            // Integer division again, e.g. 10 spawns at 4 per wave gives 2 waves.
-            numberOfWaves = numberOfEnemySpawns / numberOfEnemiesInWave;
+            // Rounded up again, e.g. 10 spawns at 4 per wave gives 3 waves (4, 4, 2).
+            numberOfWaves = (numberOfEnemySpawns + numberOfEnemiesInWave - 1) / numberOfEnemiesInWave;
         }
 
         // Setting up spawning

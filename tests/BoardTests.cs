@@ -266,7 +266,7 @@ public class BoardTests : SceneTest
     public void SpawnerCompletesItsWaveNumbersAndRejectsThreeThatDisagree()
     {
         // spawns, per wave, waves as set (-1 open), then after Start
-        int[][] cases = { new[] { 12, 3, 4, 12, 3, 4 }, new[] { -1, 3, 4, 12, 3, 4 }, new[] { 10, -1, 3, 10, 3, 3 }, new[] { 10, 4, -1, 10, 4, 2 } };
+        int[][] cases = { new[] { 12, 3, 4, 12, 3, 4 }, new[] { -1, 3, 4, 12, 3, 4 }, new[] { 10, -1, 3, 10, 4, 3 }, new[] { 10, 4, -1, 10, 4, 3 } };
         foreach (var c in cases)
         {
             Spawner s = null;

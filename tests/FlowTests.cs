@@ -150,6 +150,8 @@ public class FlowTests : SceneTest, IDisposable
             shot = GameObject.Find("TurretShot(Clone)");
         } while (shot == null && Time.time < 3);
         Assert.NotNull(shot);
+        Assert.Equal(turret.Color, shot.GetComponent<SpriteRenderer>().color); // the shot, not the prefab, takes the colour
+        Assert.NotEqual(turret.Color, turret.turretProjectile.GetComponent<SpriteRenderer>().color);
         Vector3 aim = shot.GetComponent<Movement>().TargetPosition;
         Assert.True(Vector3.Distance(aim, seenAt) > 1);
         // the shot and the star reach the aim point at the same time, speeds in units per second
@@ -162,6 +164,17 @@ public class FlowTests : SceneTest, IDisposable
         for (int i = 0; i < 100 && shot != null; i++)
             Step(1);
         Assert.True(shot == null);
+
+        // a star that leaves the range is shot at no more
+        spawner.spawnEnemy(turret.transform.position * 1.8f);
+        GameObject star = Engine.SceneObjects.Last(o => o.tag == "Enemy");
+        foreach (var o in Engine.SceneObjects.Where(o => o != star && (o.tag == "Enemy" || o.name == "TurretShot(Clone)" || o.GetComponent<Spawner>() != null)).ToList())
+            UnityEngine.Object.Destroy(o);
+        Step(2); // the turret finds the star, the others are gone
+        star.GetComponent<Movement>().stopMovement();
+        star.transform.position = turret.transform.position * 4;
+        Step(100);
+        Assert.Null(GameObject.Find("TurretShot(Clone)"));
     }
 
     [Fact]
@@ -439,7 +452,7 @@ public class FlowTests : SceneTest, IDisposable
         var mine = (GameCell)Find<BattleModeGridBehaviour>("PlayerGrid").Grid[FlatHexPoint.Zero];
         mine.healDamage(1);
         Step(1);
-        Assert.Equal(1, Logged("ArgumentOutOfRangeException"));
+        Assert.Equal(0, Logged("ArgumentOutOfRangeException"));
         Assert.False(mine.gameObject.activeSelf);
         Assert.Equal(mine.minHealth, mine.Health);
         Assert.Equal(19, HexGridController.GetActiveHexPoints(Find<BattleModeGridBehaviour>("OpponentGrid").Grid).Count);

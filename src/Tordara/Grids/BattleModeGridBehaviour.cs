@@ -82,8 +82,8 @@ namespace Tordara.Grids
             }
             List<GameCell> inactive = HexGridController.GetInactiveHex(enemyGrid.Grid);
             // One enemy cell is reactivated per full cell, and each pick is removed from the list
-            // so none repeats. If the list runs out, inactive[0] throws.
-            for (int i = 0; i < _numFullHex; i++)
+            // so none repeats, until the list runs out.
+            for (int i = 0; i < _numFullHex && inactive.Count > 0; i++)
             {
                 int index = megaRan.Next(inactive.Count);
                 GameCell randomHex = inactive[index];

@@ -37,11 +37,11 @@ namespace Tordara.Grids
             }
 
             // Runs after the shot, so a shot uses the target found on an earlier frame.
-            // nearestTarget keeps its last value when nothing is in range.
             findNearestTarget();
         }
 
         void findNearestTarget() {
+            nearestTarget = null;
             float shortestDistance = float.MaxValue;
             var hitColliders = Physics2D.OverlapCircleAll(transform.position, range);
             foreach (var hit in hitColliders) {
@@ -140,7 +140,7 @@ namespace Tordara.Grids
         public void spawnProjectile(Vector3 position) {
 			if (nearestTarget != null) {
 				_projectileInstance = GLMonoBehaviour.Instantiate(turretProjectile, position, Quaternion.identity);
-                turretProjectile.GetComponent<SpriteRenderer>().color = Color;
+                _projectileInstance.GetComponent<SpriteRenderer>().color = Color;
 				IEnemyMovable projectileMovement = (IEnemyMovable)_projectileInstance.GetComponent(typeof(IEnemyMovable));
 				IEnemyMovable targetMovement = (IEnemyMovable)nearestTarget.GetComponent(typeof(IEnemyMovable));
 
