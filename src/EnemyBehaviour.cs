@@ -35,7 +35,7 @@ public class EnemyBehaviour : MonoBehaviour
                 // This scales the prefab itself, so every later instance inherits it.
                 collisionEffect.transform.localScale = new Vector3(1f, 1f, 0f);
                 _collisionEffectInstance = Instantiate(collisionEffect, transform.localPosition,
-                                                       Quaternion.identity) as GameObject;
+                                                       Quaternion.identity);
                 if (destroyOnCollision)
                     DestroyAll();
             }
@@ -50,7 +50,7 @@ public class EnemyBehaviour : MonoBehaviour
         // 1.2 becomes 0.95.
         x = Mathf.Clamp(x, .05f, .95f);
         y = Mathf.Clamp(y, 0.05f, 0.9f);
-        GameObject text = Instantiate(damageText, new Vector3(x, y, 0), Quaternion.identity) as GameObject;
+        GameObject text = Instantiate(damageText, new Vector3(x, y, 0), Quaternion.identity);
         text.GetComponent<GUIText>().text = damage.ToString();
     }
 

@@ -49,7 +49,7 @@ public class EnemyGravityBehaviour : MonoBehaviour
             if (_collisionEffectInstance == null)
             {
                 collisionEffect.transform.localScale = new Vector3(1f, 1f, 0f);
-                _collisionEffectInstance = Instantiate(collisionEffect, transform.localPosition, Quaternion.identity) as GameObject;
+                _collisionEffectInstance = Instantiate(collisionEffect, transform.localPosition, Quaternion.identity);
             }
 
             createGravityWell();
@@ -60,7 +60,7 @@ public class EnemyGravityBehaviour : MonoBehaviour
     {
         x = Mathf.Clamp(x, .05f, .95f);
         y = Mathf.Clamp(y, 0.05f, 0.9f);
-        GameObject text = Instantiate(damageText, new Vector3(x, y, 0), Quaternion.identity) as GameObject;
+        GameObject text = Instantiate(damageText, new Vector3(x, y, 0), Quaternion.identity);
         text.GetComponent<GUIText>().text = damage.ToString();
     }
 

@@ -257,7 +257,7 @@ public class HexGridGenerator : GLMonoBehaviour
             if (point.X == 0 && point.Y == 0 && hasHealthHex)
             {
                 //Core
-                newCell = Instantiate(this.heartPrefab) as GameCell;
+                newCell = Instantiate(this.heartPrefab);
                 Vector3 mapLoc = map[point];
                 newCell.transform.SetParent(this.transform);
                 newCell.transform.localScale = Vector3.one;
@@ -270,7 +270,7 @@ public class HexGridGenerator : GLMonoBehaviour
             }
             else
             {
-                newCell = Instantiate(this.cellPrefab) as GameCell;
+                newCell = Instantiate(this.cellPrefab);
                 Vector3 mapLoc = map[point];
                 newCell.transform.SetParent(this.transform);
                 newCell.transform.localScale = Vector3.one;
@@ -355,7 +355,7 @@ public class HexGridGenerator : GLMonoBehaviour
     /// </summary>
     public GameCell replaceHex(GameCell prefab, GameCell gameCell, Vector3 pos)
     {
-        GameCell newHex = Instantiate(prefab) as GameCell;
+        GameCell newHex = Instantiate(prefab);
         newHex.transform.SetParent(this.transform);
         newHex.transform.localScale = Vector3.one;
         newHex.transform.localPosition = pos;

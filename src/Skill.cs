@@ -50,7 +50,7 @@ public class Skill {
             case 0: // Nova
                 // Integer division: cooldown drops 0.2 every two levels, so level 5 gives cooldown
                 // - 0.4.
-                cd = cooldown - ((int)(level / 2)) * 0.2f;
+                cd = cooldown - (level / 2) * 0.2f;
                 break;
             case 1: // Shield
                 // Drops 0.2 every level, e.g. level 3 gives cooldown - 0.6; nothing clamps it at
@@ -60,12 +60,12 @@ public class Skill {
             case 2: // Time Stop
                 break;
             case 3: // Reward Boost
-                cd = cooldown - ((int)(level / 2)) * 0.2f;
+                cd = cooldown - (level / 2) * 0.2f;
                 break;
             case 4: // Passive: Starting Mana
                 break;
             case 5: // Passive: Cash Drops
-                cd = cooldown - ((int)(level / 2)) * 0.2f;
+                cd = cooldown - (level / 2) * 0.2f;
                 break;
         }
         return cd;

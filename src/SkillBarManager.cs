@@ -39,7 +39,7 @@ public class SkillBarManager : MonoBehaviour {
         foreach (Skill skill in _skillController.ownedSkills.Values)
         {   
             if (!skill.passive) {
-                GameObject skillButtonObj = GameObject.Instantiate(skillButtonPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+                GameObject skillButtonObj = GameObject.Instantiate(skillButtonPrefab, new Vector3(0, 0, 0), Quaternion.identity);
                 Button newSkillButton = skillButtonObj.GetComponent<Button>();
                 newSkillButton.transform.SetParent(transform);
                 // Buttons are laid out right to left: the nth active skill sits at
@@ -48,7 +48,7 @@ public class SkillBarManager : MonoBehaviour {
                 newSkillButton.GetComponentInChildren<Text>().text = string.Empty;
                 newSkillButton.transform.localScale = Vector3.one;
 
-                GameObject skillIcon = GameObject.Instantiate(skill.icon, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+                GameObject skillIcon = GameObject.Instantiate(skill.icon, new Vector3(0, 0, 0), Quaternion.identity);
                 skillIcon.transform.SetParent(newSkillButton.transform);
                 skillIcon.transform.localPosition = new Vector3(0, 0, 0);
                 skillIcon.transform.localScale = Vector3.one;
@@ -106,7 +106,7 @@ public class SkillBarManager : MonoBehaviour {
     /// and destroy it later.
     /// </summary>
     private int spawnSkill(GameObject effectInstance) {
-        GameObject skillInstance = GameObject.Instantiate(effectInstance, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject skillInstance = GameObject.Instantiate(effectInstance, new Vector3(0, 0, 0), Quaternion.identity);
         _skillController.activeSkills.Add(skillInstance.GetInstanceID(), skillInstance);
         return skillInstance.GetInstanceID();
     }

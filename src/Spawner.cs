@@ -239,7 +239,7 @@ public class Spawner : MonoBehaviour
 			if (_enemyPtr >= enemies.Length) {
 				_enemyPtr = 0;
 			}
-			GameObject e = (GameObject)Instantiate(enemy, position, Quaternion.identity);
+			GameObject e = Instantiate(enemy, position, Quaternion.identity);
 			if (target != null)
 			{
 				var targetPosition = target.transform.position;

@@ -274,7 +274,7 @@ namespace Tordara.Grids
             // Keeps at most one selection effect, existing only while the highlight is on.
             if (HighlightOn && _selectionEffectInstance == null)
             {
-                _selectionEffectInstance = Instantiate(selectionEffect, transform.position, Quaternion.identity) as GameObject;
+                _selectionEffectInstance = Instantiate(selectionEffect, transform.position, Quaternion.identity);
             } else if (!HighlightOn && _selectionEffectInstance != null)
             {
                 Destroy(_selectionEffectInstance.gameObject);
@@ -333,7 +333,7 @@ namespace Tordara.Grids
         public virtual void updateShieldEffect() {
             if (_protected && _shieldEffectInstance == null)
             {
-                _shieldEffectInstance = GLMonoBehaviour.Instantiate(shieldEffect, transform.position, Quaternion.identity) as GameObject;
+                _shieldEffectInstance = GLMonoBehaviour.Instantiate(shieldEffect, transform.position, Quaternion.identity);
             }
             if (!_protected && _shieldEffectInstance != null) {
                 Destroy(_shieldEffectInstance.gameObject);
@@ -351,7 +351,7 @@ namespace Tordara.Grids
 
         public void sendAttack()
         {
-            _attackEffectInstance = GLMonoBehaviour.Instantiate(attackEffect, transform.position, Quaternion.identity) as GameObject;
+            _attackEffectInstance = GLMonoBehaviour.Instantiate(attackEffect, transform.position, Quaternion.identity);
             // The spawned effect carries this cell's HexType as its actionType.
             _attackEffectInstance.GetComponent<CollisionAction>().actionType = HexType;
         }
