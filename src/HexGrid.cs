@@ -137,8 +137,6 @@ public class HexGrid : GLMonoBehaviour {
         var hex2 = grid[endHexPoint];
 
         var tempDest = hex1.transform.position;
-        // This is the normalized position of the second cell, which is never used.
-        var tempDir = Vector3.Normalize(hex2.transform.position);
 
         // The grid entries swap at once, while the transforms only arrive at their new places
         // after 0.25 seconds.
@@ -154,7 +152,6 @@ public class HexGrid : GLMonoBehaviour {
 
         // Read before any tween starts, so the second cell moves to where the first cell started.
         var tempDest = initialClickedHex.transform.position;
-        var tempDir = Vector3.Normalize(endClickedHex.transform.position);
 
         //need to do this step at the end because to update the hexpositions
         DOTween.Sequence().Append(initialClickedHex.transform.DOMove(endClickedHex.transform.position, 0.25f));

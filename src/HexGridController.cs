@@ -349,11 +349,10 @@ public class HexGridController : GLMonoBehaviour {
     /// checks like any other cell.
     /// </summary>
     public static bool isHexHeart(GameCell hex) {
-        var result = hex != null &&
+        return hex != null &&
                hex.gameObject != null &&
                hex.gameObject.activeSelf &&
                hex.gameObject.tag == "HexHeart";
-        return result;
     }
 
     #endregion

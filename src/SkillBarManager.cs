@@ -65,19 +65,14 @@ public class SkillBarManager : MonoBehaviour {
                 Text durationTextCopy = newSkillButton.GetComponentInChildren<Text>();
                 Image skillIconImageCopy = skillIcon.GetComponent<Image>();
                 newSkillButton.onClick.AddListener(delegate () {
-                    Skill thisSkill = copy;
-                    int thisSkillLevel = lvlCopy;
-                    int skillInstanceID = spawnSkill(thisSkill.effectInstance);
-                    Text skillDurationText = durationTextCopy;
-                    Image thisSkillIconImage = skillIconImageCopy;
-                    Button thisSkillButton = newSkillButton;
+                    int skillInstanceID = spawnSkill(copy.effectInstance);
 
-                    updateDurationText(skillIcon, skillDurationText, thisSkill.getDuration(thisSkillLevel));
-                    updateSkillNameText(thisSkill.name);
-                    StartCoroutine(killSkill(skillInstanceID, thisSkill.getDuration(thisSkillLevel)));
+                    updateDurationText(skillIcon, durationTextCopy, copy.getDuration(lvlCopy));
+                    updateSkillNameText(copy.name);
+                    StartCoroutine(killSkill(skillInstanceID, copy.getDuration(lvlCopy)));
                     // Cooldown countdown starts only after the duration ends, so the button stays
                     // disabled for duration plus cooldown.
-                    StartCoroutine(delayUpdateCooldownDisplay(thisSkill.getDuration(thisSkillLevel), thisSkill.getCooldown(thisSkillLevel), thisSkill.getCooldown(thisSkillLevel), thisSkillIconImage, thisSkillButton));
+                    StartCoroutine(delayUpdateCooldownDisplay(copy.getDuration(lvlCopy), copy.getCooldown(lvlCopy), copy.getCooldown(lvlCopy), skillIconImageCopy, newSkillButton));
                     StartCoroutine(delayHideObject(skillNameTextPrefab, 0.75f));
                     // Disabled until updateCooldownDisplay re-enables it when the cooldown reaches
                     // zero.
