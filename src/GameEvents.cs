@@ -5,7 +5,7 @@ public static class GameEvents
 {
     // Level flow
     public const string Victory = "victoryEvent";
-    public const string Defeat = "defeatEvent"; // the name Health.Die broadcasts
+    public const string Defeat = "defeatEvent";
     public const string Pause = "pauseEvent";
     public const string Unpause = "unpauseEvent";
 

@@ -22,6 +22,6 @@ public class Health : MonoBehaviour {
     }
 
     public void Die() {
-		Messenger.Broadcast("defeatEvent");
+		Messenger.Broadcast(GameEvents.Defeat);
     }
 } // class

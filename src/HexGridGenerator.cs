@@ -393,8 +393,8 @@ public class HexGridGenerator : GLMonoBehaviour
             if (grid[item].GetType().Equals(typeof(GameCell)))
             {
                 Vector3 pos = map[item];
-                GameCell newTurret = replaceHex(shieldPrefab, (GameCell)this.grid[item], pos);
-                grid[item] = newTurret;
+                GameCell newShield = replaceHex(shieldPrefab, (GameCell)this.grid[item], pos);
+                grid[item] = newShield;
                 break;
             }
         }
@@ -407,8 +407,8 @@ public class HexGridGenerator : GLMonoBehaviour
             if (grid[item].GetType().Equals(typeof(GameCell)))
             {
                 Vector3 pos = map[item];
-                GameCell newTurret = replaceHex(bombPrefab, (GameCell)this.grid[item], pos);
-                grid[item] = newTurret;
+                GameCell newBomb = replaceHex(bombPrefab, (GameCell)this.grid[item], pos);
+                grid[item] = newBomb;
                 break;
             }
         }
@@ -420,8 +420,8 @@ public class HexGridGenerator : GLMonoBehaviour
         if (grid[point].GetType().Equals(typeof(GameCell)) && !isHexHeart(point))
         {
             Vector3 pos = map[point];
-            GameCell newTurret = replaceHex(shieldPrefab, (GameCell)this.grid[point], pos);
-            grid[point] = newTurret;
+            GameCell newShield = replaceHex(shieldPrefab, (GameCell)this.grid[point], pos);
+            grid[point] = newShield;
         }
     }
 
@@ -432,8 +432,8 @@ public class HexGridGenerator : GLMonoBehaviour
         if (!grid[point].GetType().Equals(typeof(GameCell)) && !isHexHeart(point))
         {
             Vector3 pos = map[point];
-            GameCell newTurret = replaceHex(cellPrefab, (GameCell)this.grid[point], pos);
-            grid[point] = newTurret;
+            GameCell newHex = replaceHex(cellPrefab, (GameCell)this.grid[point], pos);
+            grid[point] = newHex;
         }
     }
 

@@ -13,18 +13,18 @@ namespace Tordara.Grids
 
         private static System.Random megaRan;
         private List<FlatHexPoint> _points;
-        private float _swapSpeed;
+        private float _timeTillSwap;
 
 
         private void Start()
         {
             megaRan = new System.Random();
-            _swapSpeed = AISpeed;
+            _timeTillSwap = AISpeed;
         }
 
         void Update()
         {
-            if (_swapSpeed < 0) {
+            if (_timeTillSwap < 0) {
                 _points = HexGridController.GetActiveHexPoints(Grid);
                 // Two points are required, because the redraw loop below ends only when a
                 // different index comes up. Until then the timer keeps falling, so a swap happens
@@ -40,10 +40,10 @@ namespace Tordara.Grids
 
                     HexGridController.SwapHexPoints(Grid, _points[targetIndex], _points[swap]);
 
-                    _swapSpeed = AISpeed;
+                    _timeTillSwap = AISpeed;
                 }
             }
-            _swapSpeed -= Time.deltaTime;
+            _timeTillSwap -= Time.deltaTime;
         }
 
         public override void InitGrid()
